@@ -21,7 +21,17 @@ namespace MPDisplay.Tests
 
         public DialogTests()
         {
-            Dispose();
+            PrepareFolder();
+        }
+
+        public void Dispose()
+        {
+            RemoveFolder();
+        }
+
+        internal static void PrepareFolder()
+        {
+            RemoveFolder();
             Directory.CreateDirectory(Path.Combine(Folder, "Skin", "MPDisplay2"));
             Directory.CreateDirectory(Path.Combine(Folder, "Skin", "Dark"));
             Directory.CreateDirectory(Path.Combine(Folder, "Language"));
@@ -29,7 +39,7 @@ namespace MPDisplay.Tests
             WriteLanguage("de", "Deutsch");
         }
 
-        public void Dispose()
+        internal static void RemoveFolder()
         {
             if (Directory.Exists(Folder))
                 Directory.Delete(Folder, true);
@@ -229,7 +239,7 @@ namespace MPDisplay.Tests
         [Fact]
         public void MissingSkinOrLanguageFoldersOrFilesAreToldAndTheDialogStillOpens()
         {
-            Dispose();
+            RemoveFolder();
             MPDisplayConfig.MPDisplayConfig form;
             var texts = OpenAndCloseMessageBoxes(out form);
             Assert.Equal(2, texts.Count);

@@ -30,7 +30,7 @@ namespace MPPlugin
             // All settings and logs live under the shared ProgramData folder so the service, the
             // plugin and the second screen read the same files.
             ProgramData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\MPDisplay++\";
-            ConfigXmlFile = ProgramData + @"MPDisplay++.xml";
+            ConfigXmlFile = ProgramData + @"GUISettings.xml";
             Log.StartLogging(ProgramData + @"logs\", "MPDisplayPlugin", false);
         }
 
@@ -1511,7 +1511,7 @@ namespace MPPlugin
         public int GetWindowId() { return 0; }
         public bool HasSetup() { return true; }
         public string PluginName() { return "MPDisplay++"; }
-        public void ShowPlugin() { new MPD_Setup().Show(); }
+        public void ShowPlugin() { new MPDisplayConfig.MPDisplayConfig().Show(); }
         #endregion
 
         #region MediaPortal Plugin Events
