@@ -287,5 +287,52 @@ namespace MPDisplay.Tests
             form.Close();
             DialogTests.RemoveFolder();
         }
+
+        /// <summary>
+        /// The bar levels the plugin computes from the audio stand-in's spectrum for one call.
+        /// </summary>
+        private static int[] LevelsOfCall(int call)
+        {
+            return Enumerable.Range(0, 1280).Select(i => i < 70 ? System.Math.Min(100, (int)(System.Math.Sqrt((float)((1 + System.Math.Sin((call + i) * 0.3)) / (2 + i * 0.1)) * 2) * 80)) : 0).ToArray();
+        }
+
+        [Fact]
+        public void WithTrueEQMusicSendsTheLevelsOfTheAudioLibrarysSpectrumUntilItStops()
+        {
+            using (var run = new PluginRun("UseTrueEQ", "True", "EQUpdateSpeed(ms)", "50"))
+            {
+                g_Player.Play(g_Player.MediaType.Music, "song.mp3");
+                int[] levels = run.Service.Next<MPMultiMessage>(m => m.MsgType == MultiMessageType.Equalizer).EQData;
+                Assert.Contains(Enumerable.Range(1, 10000), call => LevelsOfCall(call).SequenceEqual(levels));
+                g_Player.Stop();
+                run.Service.Drain();
+                Assert.DoesNotContain(run.Service.Drain().OfType<MPMultiMessage>(), m => m.MsgType == MultiMessageType.Equalizer);
+            }
+        }
+
+        [Fact]
+        public void WhileTVPlaysAWindowChangeUpdatesTheTVPluginsProgress()
+        {
+            var console = System.Console.Out;
+            var output = new StringWriter();
+            System.Console.SetOut(output);
+            PluginManager.EnabledPlugins.Add("TvPlugin.dll");
+            PluginManager.LoadedPluginNames.Add("TV");
+            try
+            {
+                using (var run = new PluginRun())
+                {
+                    GUIWindowManager.ActivateWindow(6);
+                    Assert.Equal("", output.ToString());
+                    g_Player.Play(g_Player.MediaType.TV, "channel 1");
+                    GUIWindowManager.ActivateWindow(0);
+                    Assert.Equal("TVHome.UpdateProgressPercentageBar called", output.ToString().Trim());
+                }
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+        }
     }
 }
