@@ -31,8 +31,15 @@ namespace MPDisplayUtils
         {
             if (logFile == null)
                 return;
-            lock (WriteLock)
-                File.AppendAllText(logFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + message + Environment.NewLine);
+            try
+            {
+                lock (WriteLock)
+                    File.AppendAllText(logFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + message + Environment.NewLine);
+            }
+            catch (IOException)
+            {
+                // A line that cannot be written is lost rather than failing the caller.
+            }
         }
     }
 }

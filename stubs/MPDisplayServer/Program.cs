@@ -1,4 +1,4 @@
-// Replacement for the MPDisplay++ communication service (a Windows service), with one display
+// Replacement for the plugin's communication service (a Windows service), with one display
 // attached at this console: it prints what the plugin sends, and sends the display's commands
 // typed on standard input to the plugin. It uses MPDisplayAPI's types and wire format.
 using System;
