@@ -83,8 +83,9 @@ namespace MediaPortalHost
                     GUIWindowManager.ActivateWindow(int.Parse(words[1]));
                     break;
                 case "focus":
+                    int focusId = int.Parse(words[1]);
                     foreach (GUIControl control in GUIWindowManager.GetWindow(GUIWindowManager.ActiveWindowEx).AllControls())
-                        control.Focus = control.GetID == int.Parse(words[1]);
+                        control.Focus = control.GetID == focusId;
                     break;
                 case "property":
                     GUIPropertyManager.SetProperty(words[1], words.Length > 2 ? words[2] : string.Empty);
