@@ -110,14 +110,14 @@ namespace MPDisplay.Tests
             using (var run = new PluginRun("NetworkSupport", "True"))
             {
                 run.Watch(Property(PropertyType.Percent, "#percentage"), Property(PropertyType.Image, "#thumb"), Property(PropertyType.MergeProperty, "#single", "#year"));
-                foreach (string percent in new[] { "41.2", "41.9", "42.0" })
+                foreach (string percent in new[] { "41.2", "41.9", "42.0", "", "43,5" })
                     GUIPropertyManager.SetProperty("#percentage", percent);
                 GUIPropertyManager.SetProperty("#thumb", image);
                 GUIPropertyManager.SetProperty("#year", "1999");
                 var sent = run.Service.Drain().OfType<MPProperty>().ToList();
-                Assert.Equal(new[] { "#percentage=41", "#percentage=42", "#thumb=", "#thumb=" + image }, Properties(sent));
-                Assert.True(sent[2].IsImage);
-                Assert.Equal(new byte[] { 1, 2, 3 }, sent[2].Image);
+                Assert.Equal(new[] { "#percentage=41", "#percentage=42", "#percentage=43", "#thumb=", "#thumb=" + image }, Properties(sent));
+                Assert.True(sent[3].IsImage);
+                Assert.Equal(new byte[] { 1, 2, 3 }, sent[3].Image);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.ServiceProcess;
@@ -551,58 +552,72 @@ namespace MPPlugin
             }
 
             // Percent properties are sent only when their integer part changes, e.g. 41.2 then
-            // 41.9 sends nothing the second time. A non-numeric value makes Double.Parse throw.
-            if (PercentsToWatch.ContainsKey(tag))
+            // 41.9 sends nothing the second time. Either decimal separator is read; a value that
+            // is not a number falls through like an unchanged one.
+            lock (PercentsToWatch)
             {
-                int result = 0;
-                PercentsToWatch.TryGetValue(tag, out result);
-                // A percent tag whose integer value has not changed falls through and can still be
-                // sent by the checks below.
-                if ((int)Double.Parse(tagValue) != result)
+                double percent;
+                if (PercentsToWatch.ContainsKey(tag) && Double.TryParse(tagValue.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out percent))
                 {
-                    // Update the Dictionary
-                    int value = (int)Double.Parse(tagValue);
-                    PercentsToWatch.Remove(tag);
-                    PercentsToWatch.Add(tag, value);
-                    
-                    // Send Message
-                    var prop = new MPProperty { Tag = tag, TagValue = value.ToString() };
+                    int result = 0;
+                    PercentsToWatch.TryGetValue(tag, out result);
+                    // A percent tag whose integer value has not changed falls through and can still be
+                    // sent by the checks below.
+                    if ((int)percent != result)
+                    {
+                        // Update the Dictionary
+                        int value = (int)percent;
+                        PercentsToWatch.Remove(tag);
+                        PercentsToWatch.Add(tag, value);
+
+                        // Send Message
+                        var prop = new MPProperty { Tag = tag, TagValue = value.ToString() };
+                        SendPropertyMessage(prop);
+                        return;
+                    }
+                }
+            }
+            lock (PropertyImagesToWatch)
+            {
+                if (PropertyImagesToWatch.Contains(tag))
+                {
+                    if (Settings_NetworkSupportEnabled)
+                    {
+                        // With network support the image file's bytes travel along with the path,
+                        // since a remote second screen cannot read local paths; the path is sent in
+                        // both cases.
+                        SendPropertyMessage(new MPProperty { Tag = tag, Image = this.ReadImageBytesFromFile(tagValue), IsImage = true });
+                    }
+                    SendPropertyMessage(new MPProperty { Tag = tag, TagValue = tagValue, IsImage = false });
+                    return;
+                }
+            }
+            lock (PropertyLabelsToWatch)
+            {
+                if (PropertyLabelsToWatch.Contains(tag))
+                {
+                    var prop = new MPProperty { Tag = tag, TagValue = tagValue, IsImage = false };
                     SendPropertyMessage(prop);
                     return;
                 }
             }
-            if (PropertyImagesToWatch.Contains(tag))
+            lock (TagConversionList)
             {
-                if (Settings_NetworkSupportEnabled)
+                if (TagConversionList.Keys.Count != 0)
                 {
-                    // With network support the image file's bytes travel along with the path,
-                    // since a remote second screen cannot read local paths; the path is sent in
-                    // both cases.
-                    SendPropertyMessage(new MPProperty { Tag = tag, Image = this.ReadImageBytesFromFile(tagValue), IsImage = true });
-                }
-                SendPropertyMessage(new MPProperty { Tag = tag, TagValue = tagValue, IsImage = false });
-                return;
-            }
-            if (PropertyLabelsToWatch.Contains(tag))
-            {
-                var prop = new MPProperty { Tag = tag, TagValue = tagValue, IsImage = false };
-                SendPropertyMessage(prop);
-                return;
-            }
-            if (TagConversionList.Keys.Count != 0)
-            {
-                // Merge keys are comma-joined tag lists, so a key matches if it contains the
-                // changed tag as a substring. Only the first matching key is used, and the changed
-                // value alone is sent under the merged tag.
-                string keytag = TagConversionList.Keys.ToList().Find(s => s.Contains(tag));
-                if (!String.IsNullOrEmpty(keytag))
-                {
-                    string mergetag = string.Empty;
-                    TagConversionList.TryGetValue(keytag, out mergetag);
-                    if (!String.IsNullOrEmpty(mergetag))
+                    // Merge keys are comma-joined tag lists, so a key matches if it contains the
+                    // changed tag as a substring. Only the first matching key is used, and the changed
+                    // value alone is sent under the merged tag.
+                    string keytag = TagConversionList.Keys.ToList().Find(s => s.Contains(tag));
+                    if (!String.IsNullOrEmpty(keytag))
                     {
-                        var prop = new MPProperty { Tag = mergetag, TagValue = tagValue, IsImage = false };
-                        SendPropertyMessage(prop);
+                        string mergetag = string.Empty;
+                        TagConversionList.TryGetValue(keytag, out mergetag);
+                        if (!String.IsNullOrEmpty(mergetag))
+                        {
+                            var prop = new MPProperty { Tag = mergetag, TagValue = tagValue, IsImage = false };
+                            SendPropertyMessage(prop);
+                        }
                     }
                 }
             }
