@@ -98,12 +98,10 @@ namespace MPDisplay.Tests
         public void Dispose()
         {
             GUIWindowManager.UnRoute();
-            // Stop leaves the list poll running; the home window stops it.
-            GUIWindowManager.ActivateWindow(0);
             if (g_Player.Playing)
                 g_Player.Stop();
             Plugin.Stop();
-            // MediaPortal starts one plugin per run; this one is unhooked so the next test's is alone.
+            // Handlers a test hooked itself are dropped, so the next test starts with none.
             foreach (Type type in new[] { typeof(GUIPropertyManager), typeof(GUIWindowManager), typeof(GUIGraphicsContext), typeof(g_Player) })
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                     field.SetValue(null, null);

@@ -79,14 +79,21 @@ namespace MPPlugin
         {
             Log.Info("[PLUGIN] - RestartServiceOnStart Is Enabled,  Attempting To Stop MPDisplay++ Communication Service...");
 
-            if (MPDisplayService.Status != ServiceControllerStatus.Stopped)
+            try
             {
-                MPDisplayService.Stop();
-                MPDisplayService.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                if (MPDisplayService.Status != ServiceControllerStatus.Stopped)
+                {
+                    MPDisplayService.Stop();
+                    MPDisplayService.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
 
-                if (MPDisplayService.Status == ServiceControllerStatus.Stopped)
-                    Log.Info("[PLUGIN] - MPDisplay++ Communication Service Stopped Successfully");
-               
+                    if (MPDisplayService.Status == ServiceControllerStatus.Stopped)
+                        Log.Info("[PLUGIN] - MPDisplay++ Communication Service Stopped Successfully");
+
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error("[PLUGIN] - Failed To Stop MPDisplay++ Communication Service , " + ex);
             }
 
 
@@ -98,6 +105,18 @@ namespace MPPlugin
         private void StopPlugin()
         {
             Log.Info("[PLUGIN] - Stopping MPDisplay++ Plugin...");
+
+            // Unhook what StartPlugin hooked, so nothing sends through the client once it is
+            // disconnected and a later start hooks each handler once.
+            GUIPropertyManager.OnPropertyChanged -= GUIPropertyManager_OnPropertyChanged;
+            GUIWindowManager.OnActivateWindow -= GUIWindowManager_OnActivateWindow;
+            GUIWindowManager.Callbacks -= GUIWindowManager_Callbacks;
+            GUIGraphicsContext.OnNewAction -= GUIGraphicsContext_OnNewAction;
+            g_Player.PlayBackStarted -= g_Player_PlayBackStarted;
+            g_Player.PlayBackStopped -= g_Player_PlayBackStopped;
+            g_Player.PlayBackEnded -= g_Player_PlayBackEnded;
+            g_Player.PlayBackChanged -= g_Player_PlayBackChanged;
+            StopListTimer();
 
             // Stop EQ Timer
             StopEQTimer();
@@ -261,7 +280,7 @@ namespace MPPlugin
         /// This is the BASS_DATA_FFT512 flag value, kept as a literal so the plugin needs no
         /// compile-time reference to Bass.Net.
         /// </summary>
-        private const int BassDataFft512 = -2147483645; // BASSData.BASS_DATA_FFT512
+        private const int BassDataFft512 = -2147483647; // BASSData.BASS_DATA_FFT512
 
         /// <summary>
         /// 1280 floats match the float count BASS returns for BASS_DATA_FFT512.
@@ -710,6 +729,7 @@ namespace MPPlugin
                         if (ctrl.Type == "facadeview")
                         {
                             buttonListSent = false;
+                            CurrentButtonList = null;
                             GetAndSendFacadeListItems();
                         }
                         else if (ctrl.Type.Contains("button") && ctrl.ParentControl != null)
@@ -728,6 +748,7 @@ namespace MPPlugin
                             // withdraws a button list the second screen is showing.
                             if (buttonListSent)
                                 SendBlankList();
+                            CurrentButtonList = null;
                         }
                     }
                 }
@@ -809,7 +830,12 @@ namespace MPPlugin
         {
             if (ListTimer != null)
             {
-                ListTimer.Dispose();
+                // Waits for a running poll, so its list cannot follow the blank list sent next.
+                using (var stopped = new ManualResetEvent(false))
+                {
+                    ListTimer.Dispose(stopped);
+                    stopped.WaitOne();
+                }
                 ListTimer = null;
             }
         }
