@@ -1085,39 +1085,39 @@ namespace MPPlugin
 
                         if (ctrl.GetType() == typeof(GUIButtonControl))
                         {
-                            GUIButtonControl ctrl1 = ctrl as GUIButtonControl;
-                            if (ctrl1.IsEnabled)
-                                Item.Label = ctrl1.Label;
+                            GUIButtonControl button = ctrl as GUIButtonControl;
+                            if (button.IsEnabled)
+                                Item.Label = button.Label;
                         }
                         else if (ctrl.GetType() == typeof(GUISortButtonControl))
                         {
-                            GUISortButtonControl ctrl2 = ctrl as GUISortButtonControl;
-                            if (ctrl2.IsEnabled)
-                                Item.Label = ctrl2.Label;
+                            GUISortButtonControl button = ctrl as GUISortButtonControl;
+                            if (button.IsEnabled)
+                                Item.Label = button.Label;
                         }
                         else if (ctrl.GetType() == typeof(GUIToggleButtonControl))
                         {
-                            GUIToggleButtonControl ctrl3 = ctrl as GUIToggleButtonControl;
-                            if (ctrl3.IsEnabled)
-                                Item.Label = ctrl3.Label;
+                            GUIToggleButtonControl button = ctrl as GUIToggleButtonControl;
+                            if (button.IsEnabled)
+                                Item.Label = button.Label;
                         }
                         else if(ctrl.GetType() == typeof(GUICheckButton))
                         {
-                            GUICheckButton ctrl4 = ctrl as GUICheckButton;
-                            if (ctrl4.IsEnabled)
-                                Item.Label = ctrl4.Label;
+                            GUICheckButton button = ctrl as GUICheckButton;
+                            if (button.IsEnabled)
+                                Item.Label = button.Label;
                         }
                         else if (ctrl.GetType() == typeof(GUISelectButtonControl))
                         {
-                            GUISelectButtonControl ctrl5 = ctrl as GUISelectButtonControl;
-                            if (ctrl5.IsEnabled)
-                                Item.Label = ctrl5.Label;
+                            GUISelectButtonControl button = ctrl as GUISelectButtonControl;
+                            if (button.IsEnabled)
+                                Item.Label = button.Label;
                         }
                         else if (ctrl.GetType() == typeof(GUIUpDownButton))
                         {
-                            GUIUpDownButton ctrl6 = ctrl as GUIUpDownButton;
-                            if (ctrl6.IsEnabled)
-                                Item.Label = ctrl6.Label;
+                            GUIUpDownButton button = ctrl as GUIUpDownButton;
+                            if (button.IsEnabled)
+                                Item.Label = button.Label;
                         }
                         // Disabled buttons and control types not listed here keep their default
                         // Label and are left out only if that label is empty.
@@ -1163,33 +1163,33 @@ namespace MPPlugin
                 {
                     if (ctrl.GetType() == typeof(GUIButtonControl))
                     {
-                        GUIButtonControl ctrl1 = ctrl as GUIButtonControl;
-                        SetButtonMenuButtonFocus(ctrl1, ctrl1.Label, focusText);
+                        GUIButtonControl button = ctrl as GUIButtonControl;
+                        SetButtonMenuButtonFocus(button, button.Label, focusText);
                     }
                     else if (ctrl.GetType() == typeof(GUISortButtonControl))
                     {
-                        GUISortButtonControl ctrl2 = ctrl as GUISortButtonControl;
-                        SetButtonMenuButtonFocus(ctrl2, ctrl2.Label, focusText);
+                        GUISortButtonControl button = ctrl as GUISortButtonControl;
+                        SetButtonMenuButtonFocus(button, button.Label, focusText);
                     }
                     else if (ctrl.GetType() == typeof(GUIToggleButtonControl))
                     {
-                        GUIToggleButtonControl ctrl3 = ctrl as GUIToggleButtonControl;
-                        SetButtonMenuButtonFocus(ctrl3, ctrl3.Label, focusText);
+                        GUIToggleButtonControl button = ctrl as GUIToggleButtonControl;
+                        SetButtonMenuButtonFocus(button, button.Label, focusText);
                     }
                     else if (ctrl.GetType() == typeof(GUICheckButton))
                     {
-                        GUICheckButton ctrl4 = ctrl as GUICheckButton;
-                        SetButtonMenuButtonFocus(ctrl4, ctrl4.Label, focusText);
+                        GUICheckButton button = ctrl as GUICheckButton;
+                        SetButtonMenuButtonFocus(button, button.Label, focusText);
                     }
                     else if (ctrl.GetType() == typeof(GUISelectButtonControl))
                     {
-                        GUISelectButtonControl ctrl5 = ctrl as GUISelectButtonControl;
-                        SetButtonMenuButtonFocus(ctrl5, ctrl5.Label, focusText);
+                        GUISelectButtonControl button = ctrl as GUISelectButtonControl;
+                        SetButtonMenuButtonFocus(button, button.Label, focusText);
                     }
                     else if (ctrl.GetType() == typeof(GUIUpDownButton))
                     {
-                        GUIUpDownButton ctrl6 = ctrl as GUIUpDownButton;
-                        SetButtonMenuButtonFocus(ctrl6, ctrl6.Label, focusText);
+                        GUIUpDownButton button = ctrl as GUIUpDownButton;
+                        SetButtonMenuButtonFocus(button, button.Label, focusText);
                     }
                 }
 
@@ -1234,23 +1234,23 @@ namespace MPPlugin
                 {
                     if (ctrl.Type.Contains("button"))
                     {
-                        GUIButtonControl d1 = ctrl as GUIButtonControl;
-                        if (d1 != null)
+                        GUIButtonControl button = ctrl as GUIButtonControl;
+                        if (button != null)
                         {
-                            if(d1.Label != string.Empty)
-                                SendPropertyMessage("#Dialog.SelectedListItem", d1.Label);
+                            if(button.Label != string.Empty)
+                                SendPropertyMessage("#Dialog.SelectedListItem", button.Label);
                         }
                     }
                     else if (ctrl.Type == "listcontrol")
                     {
-                        GUIListControl d2 = ctrl as GUIListControl;
-                        if (d2 != null)
+                        GUIListControl listControl = ctrl as GUIListControl;
+                        if (listControl != null)
                         {
                             // ElementAt throws when the list is empty or the index is out of
                             // range, so this expects a list control that has a valid selection.
-                            GUIListItem d4 = d2.ListItems.ElementAt(d2.SelectedListItemIndex);
-                            if (d4 != null)
-                                SendPropertyMessage("#Dialog.SelectedListItem", d4.Label);
+                            GUIListItem item = listControl.ListItems.ElementAt(listControl.SelectedListItemIndex);
+                            if (item != null)
+                                SendPropertyMessage("#Dialog.SelectedListItem", item.Label);
                         }
                     }
                 }
@@ -1271,48 +1271,48 @@ namespace MPPlugin
                 list.ListType = GUIListType.FacadeList;
                 list.ListItems = new List<MPGUIListItem>();
 
-                foreach (var ctrl1 in dialog.controlList)
+                foreach (var ctrl in dialog.controlList)
                 {
-                    if (ctrl1.GetType() == typeof(GUILabelControl))
+                    if (ctrl.GetType() == typeof(GUILabelControl))
                     {
-                        GUILabelControl d1 = ctrl1 as GUILabelControl;
-                        if (d1 != null)
+                        GUILabelControl label = ctrl as GUILabelControl;
+                        if (label != null)
                         {
-                            SendPropertyMessage("#Dialog.Label" + d1.GetID, d1.Label);
+                            SendPropertyMessage("#Dialog.Label" + label.GetID, label.Label);
                         }
                     }
-                    else if (ctrl1.GetType() == typeof(GUIFadeLabel))
+                    else if (ctrl.GetType() == typeof(GUIFadeLabel))
                     {
-                        GUIFadeLabel d2 = ctrl1 as GUIFadeLabel;
-                        if (d2 != null)
+                        GUIFadeLabel fadeLabel = ctrl as GUIFadeLabel;
+                        if (fadeLabel != null)
                         {
-                            SendPropertyMessage("#Dialog.Label" + d2.GetID, d2.Label);
+                            SendPropertyMessage("#Dialog.Label" + fadeLabel.GetID, fadeLabel.Label);
                         }
                     }
-                    else if (ctrl1.GetType() == typeof(GUIListControl))
+                    else if (ctrl.GetType() == typeof(GUIListControl))
                     {
-                        GUIListControl d3 = ctrl1 as GUIListControl;
-                        if (d3 != null)
+                        GUIListControl listControl = ctrl as GUIListControl;
+                        if (listControl != null)
                         {
                             isListcontrolDialog = true;
                             // Dialog items are marked as facade lists so that selections from the
                             // second screen reach SelectListItem's dialog branch.
                             currentListType = CurrentListType.FacadeList;
-                            CurrentDialogList = d3;
-                            if (d3.Visible)
+                            CurrentDialogList = listControl;
+                            if (listControl.Visible)
                                 SendListMessage(new MPGUIList { ListType = GUIListType.FacadeList, ListItems = GetDialogList(CurrentDialogList) });
                         }
                     }
-                    else if (ctrl1.GetType() == typeof(GUIButtonControl))
+                    else if (ctrl.GetType() == typeof(GUIButtonControl))
                     {
 
-                        GUIButtonControl d4 = ctrl1 as GUIButtonControl;
-                        if (d4 != null)
+                        GUIButtonControl button = ctrl as GUIButtonControl;
+                        if (button != null)
                         {
-                            if (d4.Label != string.Empty)
+                            if (button.Label != string.Empty)
                             {
                                 currentListType = CurrentListType.FacadeList;
-                                MPGUIListItem item = new MPGUIListItem { Label = d4.Label };
+                                MPGUIListItem item = new MPGUIListItem { Label = button.Label };
                                 list.ListItems.Add(item);
                             }
                         }
@@ -1338,11 +1338,11 @@ namespace MPPlugin
             {
                 if (CurrentDialog != null)
                 {
-                    foreach (var ctrl1 in CurrentDialog.controlList)
+                    foreach (var ctrl in CurrentDialog.controlList)
                     {
-                        if (ctrl1.GetType() == typeof(GUIButtonControl))
+                        if (ctrl.GetType() == typeof(GUIButtonControl))
                         {
-                            GUIButtonControl dbtn = ctrl1 as GUIButtonControl;
+                            GUIButtonControl dbtn = ctrl as GUIButtonControl;
                             if (dbtn != null)
                             {
                                 if (dbtn.Label == selectedText)
